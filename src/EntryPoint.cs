@@ -90,15 +90,15 @@ namespace Plugin
 		/// Needs the host API to be available, since it queries the host terminal and restaurant
 		/// while the logger is being built.
 		/// </summary>
-		private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions item)
+		private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions options)
 		{
 			var terminal = PluginContext.Operations.GetHostTerminal();
-			item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
-			item.DefaultTags.Add("TerminalName", terminal.Name);
+			options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+			options.DefaultTags.Add("TerminalName", terminal.Name);
 
 			var restaurant = PluginContext.Operations.GetHostRestaurant();
-			item.DefaultTags.Add("CompanyName", restaurant.CompanyName);
-			item.DefaultTags.Add("DepartmentId", restaurant.DepartmentId.ToString());
+			options.DefaultTags.Add("CompanyName", restaurant.CompanyName);
+			options.DefaultTags.Add("DepartmentId", restaurant.DepartmentId.ToString());
 		}
 
 		public void Dispose()
